@@ -207,10 +207,10 @@ public class AdControll : MonoBehaviour
 
             mRewardBasedVideoAd.OnAdCompleted += HandleOnAdCompleted;
             mRewardBasedVideoAd.OnAdRewarded += HandleOnAdRewarded;
-
-            AdRequest request = new AdRequest.Builder().Build();
-            mRewardBasedVideoAd.LoadAd(request, adRewardBasedVideoId);
         }
+        // The handlers are added once; every call (first load, retry, reload after a close) loads.
+        AdRequest request = new AdRequest.Builder().Build();
+        mRewardBasedVideoAd.LoadAd(request, adRewardBasedVideoId);
     }
     #endregion
     private void Update()
@@ -283,6 +283,7 @@ public class AdControll : MonoBehaviour
         else if (sender == mInterstitialAd)
         {
             b_InterstitialLoaded = false;
+            mInterstitialAd = null;
             InterstitialLoad();
         }
         else if (sender == mRewardBasedVideoAd)
@@ -352,10 +353,8 @@ public class AdControll : MonoBehaviour
         }else if(sender == mRewardBasedVideoAd)
         {
             b_RewardBasedVideoLoaded = false;
-            // RewardBasedVideoAd.Instance is shared, so RewardBasedVideoLoad adds the same
-            // handlers to it again after each close. Each later event then runs its handler once
-            // more per earlier close.
-            mRewardBasedVideoAd = null;
+            // RewardBasedVideoAd.Instance is shared and keeps its handlers, so only a new load is
+            // requested.
             RewardBasedVideoLoad();
         }
     }
@@ -433,8 +432,8 @@ public class AdControll : MonoBehaviour
             HideCaulyBanner();
         }
 
-        // b_AmobBannerShowing stays true here, so BannerShow returns early until the banner is
-        // closed and reloaded.
+        // Both flags are cleared, so BannerShow shows the banner again on the way back to the menu.
+        b_AmobBannerShowing = false;
         b_CaulyBannerShowing = false;
     }
 

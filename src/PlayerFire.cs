@@ -104,7 +104,7 @@ public class PlayerFire : MonoBehaviour
 
 	public void Update() {
 		// While the video UI is showing, flight tracking and touch input both pause.
-		if (UIMain.Instance.mVideoUI.gameObject.activeSelf) {
+		if (UIMain.Instance != null && UIMain.Instance.mVideoUI.gameObject.activeSelf) {
 			return;
 		}
 		if (mSTATE == STATE._FIRE) {
