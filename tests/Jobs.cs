@@ -63,7 +63,7 @@ public class Jobs : Game
         Assert.Contains("FireA (-6.00, -4.00) _NONE", Do("touch began 600 166"));
         Flick(A, "999 166");
         Assert.Contains("sound _shoot", Log);
-        Assert.Contains("FireA (-8.00, -4.00) _FIRE", Do("wait 0.05"));
+        Assert.Contains("FireA (-7.33, -4.00) _FIRE", Do("wait 0.03"));
         Assert.Null(GameObject.Find("TutorialHint"));
         Assert.True(GameObject.Find("FireA").GetComponent<LineRenderer>().positionCount > 1);
     }
@@ -121,6 +121,7 @@ public class Jobs : Game
         Assert.Contains("FireB (6.00, 3.00) _NONE", screen);
         Assert.DoesNotContain("VideoUI", screen);
         Assert.NotNull(GameObject.Find("ItemEffect"));
+        Assert.Contains("FireA (8.36, 5.53)", Flick(A, "258 25", 0.75));
     }
 
     [Fact]
