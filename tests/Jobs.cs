@@ -69,15 +69,15 @@ public class Jobs : Game
     }
 
     [Theory]
-    [InlineData("_NONE", B, "1321 821", 0.5, "sound _hit_none", "FireB (8.67, 3.00)")]
-    [InlineData("_Velocity", A, "199 166", 0.5, "sound _pass_velocity_slow", "FireA (-0.27, -4.00)")]
-    [InlineData("_ONEWAY", A, "258 25", 0.5, "sound _pass_oneWay", "FireA (1.05, 3.05)")]
-    [InlineData("_BOUNCE", A, "599 166", 0.5, "sound _hit_bounce", "FireA (-1.27, -4.00)")]
-    [InlineData("_STICK", A, "399 16", 1, "sound _hit_stick", "FireA (-6.00, 1.75)")]
-    [InlineData("_DIE", B, "1521 1021", 0.5, "sound _die", "PlayUI \"Stage 1\" \"Fail\"")]
-    [InlineData("_SizeChange", B, "1521 621", 0.5, "sound _sizeChange_down", "FireB (6.00, 13.00)")]
-    [InlineData("_Wind", B, "1662 680", 0.5, null, "FireB (2.10, 10.05)")]
-    public void EachObstacleActsOnAFlickedPiece(string type, string piece, string pull, double seconds, string heard, string seen)
+    [InlineData(B, "1321 821", 0.5, "sound _hit_none", "FireB (8.67, 3.00)")] // _NONE
+    [InlineData(A, "199 166", 0.5, "sound _pass_velocity_slow", "FireA (-0.27, -4.00)")] // _Velocity
+    [InlineData(A, "258 25", 0.5, "sound _pass_oneWay", "FireA (1.05, 3.05)")] // _ONEWAY
+    [InlineData(A, "599 166", 0.5, "sound _hit_bounce", "FireA (-1.27, -4.00)")] // _BOUNCE
+    [InlineData(A, "399 16", 1, "sound _hit_stick", "FireA (-6.00, 1.75)")] // _STICK
+    [InlineData(B, "1521 1021", 0.5, "sound _die", "PlayUI \"Stage 1\" \"Fail\"")] // _DIE
+    [InlineData(B, "1521 621", 0.5, "sound _sizeChange_down", "FireB (6.00, 13.00)")] // _SizeChange
+    [InlineData(B, "1662 680", 0.5, null, "FireB (2.10, 10.05)")] // _Wind
+    public void EachObstacleActsOnAFlickedPiece(string piece, string pull, double seconds, string heard, string seen)
     {
         Start();
         Do("click BtnStart", "wait 0.1");
