@@ -23,7 +23,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return id; }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object obj) { Frame.QueueDestroy(obj); }
         public static void DestroyImmediate(Object obj) { Frame.DestroyNow(obj); }
