@@ -1,6 +1,7 @@
 // Stand-in for Unity's math types (Vector2, Vector3, Color, Mathf, Random): the members this project
 // calls, with Unity's meaning.
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -21,7 +22,7 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public override bool Equals(object other) { return other is Vector2 v && this == v; }
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode(); }
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")"; }
+        public override string ToString() { return "(" + x.ToString("F2", CultureInfo.InvariantCulture) + ", " + y.ToString("F2", CultureInfo.InvariantCulture) + ")"; }
     }
 
     public struct Vector3
