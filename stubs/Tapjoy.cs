@@ -1,6 +1,7 @@
 // Stand-in for the Tapjoy Unity SDK: no Tapjoy service here. Connect succeeds, tracked events and shown
 // placements print what the service would record or the player would see, and the scene hooks that
-// TapjoyUnityInit hands on are logged as the SDK receives them.
+// TapjoyUnityInit hands on are logged as the SDK receives them. Once connected it asks the game's runtime
+// callbacks for the Fyber user id and prints it.
 using System;
 using TapjoyUnity.Internal.UnityCompat;
 using UnityEngine;
@@ -17,6 +18,13 @@ namespace TapjoyUnity
         {
             IsConnected = true;
             Debug.Log("Tapjoy: connected");
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Type type in assembly.GetTypes())
+                    if (type.IsSubclassOf(typeof(TapjoyRuntimeCallbacks)))
+                    {
+                        string id = ((TapjoyRuntimeCallbacks)Activator.CreateInstance(type)).GetFyberUserId();
+                        Debug.Log("Tapjoy: Fyber user id " + (id == null ? "none" : "\"" + id + "\""));
+                    }
             OnConnectSuccess?.Invoke();
         }
 

@@ -243,4 +243,12 @@ public class Jobs : Game
         Assert.Contains("\"name\":\"1-1\"", Log);
         Assert.Contains("open: main, 1-1; active: main", Log);
     }
+
+    [Fact]
+    public void TapjoyAsksTheGameForTheFyberUserIdOnceConnected()
+    {
+        Start();
+        Do("wait 0.1");
+        Assert.Contains("Tapjoy: connected\nTapjoy: Fyber user id \"\"\n", Log.Replace("\r", ""));
+    }
 }
