@@ -278,6 +278,7 @@ public class AdControll : MonoBehaviour
         if (sender == mBannerView)
         {
             b_BannerLoaded = false;
+            mBannerView.Destroy();
             BannerLoad();
         }
         else if (sender == mInterstitialAd)

@@ -132,7 +132,7 @@ public class PlayerFire : MonoBehaviour
 					mLineRenderer.SetPosition(prePos.Count - 1, prePos[prePos.Count - 1]);
 				}
 			}
-			if (UIMain.Instance != null && UIMain.Instance.b_videoItem) {
+			if (UIMain.Instance != null && UIMain.Instance.b_videoItem && otherPlayerFire != null) {
 				float dis = Vector3.Distance(transform.position, otherPlayerFire.transform.position);
 				// Both balls run this, so they pull toward each other. For example, 2 units apart
 				// with magnetPow 0.1 takes 0.2 off the velocity along the offset each frame.

@@ -209,7 +209,7 @@ public class SelectStageUI : MonoBehaviour {
             img_BGImage[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, (1 - temp4) * 2);
             img_BGChildImage2[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, Mathf.Min(0.1f, (1 - temp4) * 2 * 0.1f));
             img_BGImage[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, 1 - temp5 * 2);
-            img_BGChildImage2[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, Mathf.Min(0.1f, 1 - temp5 * 2 * 0.1f));
+            img_BGChildImage2[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, Mathf.Min(0.1f, (1 - temp5 * 2) * 0.1f));
 
             // The child slides from its stored y toward twice that value as the offset grows,
             // never passing the stored y upward.
