@@ -127,19 +127,19 @@ public class SelectStageUI : MonoBehaviour {
 		// still the old page, a fling faster than 3000 moves one page against its direction.
 		if(Input.GetMouseButtonUp(0) && !b_AutoScroll)
 		{
-			int tempPage = page;
+			int previousPage = page;
 			page = 0;
-			float lerp = 100;
+			float nearest = 100;
 			for(int i = 0; i < pageNum; ++i)
 			{
-				float val = Mathf.Abs(mScrollRect.normalizedPosition.x - 1.0f / (pageNum-1.0f) * i);
-				if(lerp > val)
+				float distance = Mathf.Abs(mScrollRect.normalizedPosition.x - 1.0f / (pageNum-1.0f) * i);
+				if(nearest > distance)
 				{
-					lerp = val;
+					nearest = distance;
 					page = i;
 				}
 			}
-			if(tempPage == page) {
+			if(previousPage == page) {
 				mScrollRect.elasticity = 0.5f;
 				if(mScrollRect.velocity.x > 3000) {
 					if(page > 0) page--;
@@ -150,15 +150,14 @@ public class SelectStageUI : MonoBehaviour {
 			StartCoroutine(AutoScroll());
 		}
 
-        RectTransform scr_rt = t_Content.GetComponent<RectTransform>();
         b_bgChange = true;
         for (int i = 0; i < img_BGImage.Length; i++)
         {
             // Offset from page i in page units. Rounding to one decimal treats a distance under
             // 0.05 as resting on that page, which stops the crossfade.
-            float temp = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - i);
-            float temp2 = float.Parse(temp.ToString("0.0"));
-            if (temp2 == 0)
+            float offset = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - i);
+            float roundedOffset = float.Parse(offset.ToString("0.0"));
+            if (roundedOffset == 0)
             {
                 bg1 = i;
                 b_bgChange = false;
@@ -166,10 +165,10 @@ public class SelectStageUI : MonoBehaviour {
         }
         if (b_bgChange)
         {
-            float temp = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg1);
+            float offset = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg1);
             // Once scrolled more than a page past bg1, that background is hidden and the previous
             // page takes its role.
-            if (temp > 1)
+            if (offset > 1)
             {
                 img_BGImage[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, 0);
                 img_BGChildImage2[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, 0);
@@ -179,11 +178,11 @@ public class SelectStageUI : MonoBehaviour {
 
             for (int i = 0; i < img_BGImage.Length; i++)
             {
-                float temp2 = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - i);
-                float temp3 = float.Parse(temp2.ToString("0.0"));
+                float pageOffset = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - i);
+                float roundedOffset = float.Parse(pageOffset.ToString("0.0"));
                 // Any page within one page of the view, other than bg1, becomes bg2. Pages farther
                 // away are hidden and moved off to y -1000.
-                if (temp3 < 1)
+                if (roundedOffset < 1)
                 {
                     if (i != bg1)
                     {
@@ -202,19 +201,19 @@ public class SelectStageUI : MonoBehaviour {
                 img_BGChildImage2[i].color = new Color(img_BGImage[i].color.r, img_BGImage[i].color.g, img_BGImage[i].color.b, 0);
             }
 
-            float temp4 = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg1);
-            float temp5 = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg2);
+            float bg1Offset = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg1);
+            float bg2Offset = Mathf.Abs(mScrollRect.normalizedPosition.x * (pageNum - 1.0f) - bg2);
             // bg1 fades in at twice the speed of the offset: at 0.5 pages away its alpha is
             // (1-0.5)*2 = 1 before clamping. Child images are capped at 0.1 alpha.
-            img_BGImage[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, (1 - temp4) * 2);
-            img_BGChildImage2[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, Mathf.Min(0.1f, (1 - temp4) * 2 * 0.1f));
-            img_BGImage[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, 1 - temp5 * 2);
-            img_BGChildImage2[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, Mathf.Min(0.1f, (1 - temp5 * 2) * 0.1f));
+            img_BGImage[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, (1 - bg1Offset) * 2);
+            img_BGChildImage2[bg1].color = new Color(img_BGImage[bg1].color.r, img_BGImage[bg1].color.g, img_BGImage[bg1].color.b, Mathf.Min(0.1f, (1 - bg1Offset) * 2 * 0.1f));
+            img_BGImage[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, 1 - bg2Offset * 2);
+            img_BGChildImage2[bg2].color = new Color(img_BGImage[bg2].color.r, img_BGImage[bg2].color.g, img_BGImage[bg2].color.b, Mathf.Min(0.1f, (1 - bg2Offset * 2) * 0.1f));
 
             // The child slides from its stored y toward twice that value as the offset grows,
             // never passing the stored y upward.
-            rt_BGChild[bg1].anchoredPosition = new Vector2(0, Mathf.Min(bgY[bg1], (bgY[bg1] + bgY[bg1] * (temp4 * -2) ) * 2));
-            rt_BGChild[bg2].anchoredPosition = new Vector2(0, Mathf.Min(bgY[bg2], (bgY[bg2] + bgY[bg2] * (temp5 * -2) ) * 2));
+            rt_BGChild[bg1].anchoredPosition = new Vector2(0, Mathf.Min(bgY[bg1], (bgY[bg1] + bgY[bg1] * (bg1Offset * -2) ) * 2));
+            rt_BGChild[bg2].anchoredPosition = new Vector2(0, Mathf.Min(bgY[bg2], (bgY[bg2] + bgY[bg2] * (bg2Offset * -2) ) * 2));
         }
     }
 
