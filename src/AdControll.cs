@@ -33,7 +33,7 @@ public class AdControll : MonoBehaviour
 
     bool b_CaulyBanner;
     bool b_CaulyBannerShowing;
-    bool b_AmobBannerShowing;
+    bool b_AdmobBannerShowing;
 
     int hideCount;
 
@@ -338,7 +338,7 @@ public class AdControll : MonoBehaviour
         print("HandleAdClosed event received");
         if(sender == mBannerView)
         {
-            b_AmobBannerShowing = false;
+            b_AdmobBannerShowing = false;
             // Destroy the closed banner before BannerLoad replaces mBannerView, because the old
             // view's handlers would otherwise stay attached.
             mBannerView.Destroy();
@@ -405,23 +405,23 @@ public class AdControll : MonoBehaviour
         // AdMob one.
         if (UIMain.Instance.mSTATE == UIMain.STATE._PLAY)
             return;
-        if (b_CaulyBannerShowing || b_AmobBannerShowing)
+        if (b_CaulyBannerShowing || b_AdmobBannerShowing)
             return;
         // b_BannerLoaded is set by HandleOnAdLoaded and cleared only before a retry, so a reloaded
         // banner can show once its load event arrives.
         if (UIMain.Instance.mSTATE != UIMain.STATE._PLAY && b_BannerLoaded)
         {
-            print("AmobBannerShowing");
+            print("AdmobBannerShowing");
             mBannerView.Show();
-            b_AmobBannerShowing = true;
+            b_AdmobBannerShowing = true;
         }
     }
     public void BannerHide()
     {
         print("Hide");
-        if (b_AmobBannerShowing)
+        if (b_AdmobBannerShowing)
         {
-            print("AmobBannerHide");
+            print("AdmobBannerHide");
             if (mBannerView != null)
             {
                 mBannerView.Hide();
@@ -434,7 +434,7 @@ public class AdControll : MonoBehaviour
         }
 
         // Both flags are cleared, so BannerShow shows the banner again on the way back to the menu.
-        b_AmobBannerShowing = false;
+        b_AdmobBannerShowing = false;
         b_CaulyBannerShowing = false;
     }
 
