@@ -14,9 +14,9 @@ public class DelayAni : MonoBehaviour
     {
         mAni = GetComponent<Animation>();
         mAni.Stop();
-        StartCoroutine(AutoScroll());
+        StartCoroutine(PlayAfterDelay());
     }
-    IEnumerator AutoScroll()
+    IEnumerator PlayAfterDelay()
     {
         yield return new WaitForSeconds(delayTime);
         mAni.Play();

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class PlayBG : MonoBehaviour
 {
-    Image i;
+    Image image;
     public List<Sprite> BGBlur;
     // Start is called before the first frame update
     void Start()
@@ -20,11 +20,11 @@ public class PlayBG : MonoBehaviour
 
     public void BGSet(int index)
     {
-        i = GetComponent<Image>();
+        image = GetComponent<Image>();
         gameObject.SetActive(true);
         // Indices past the end are clamped to the last sprite. An empty list gives index -1, and
         // reading the list then throws.
         index = Mathf.Min(index, BGBlur.Count - 1);
-        i.sprite = BGBlur[index];
+        image.sprite = BGBlur[index];
     }
 }

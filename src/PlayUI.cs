@@ -35,9 +35,9 @@ public class PlayUI : MonoBehaviour {
                 reTryNum = 0;
                 AdControll.Instance.InterstitialShow();
             }
-            int temp = PlayerPrefs.GetInt("stageFail" + UIMain.Instance.nowStage, 0);
-            temp++;
-            PlayerPrefs.SetInt("stageFail" + UIMain.Instance.nowStage, temp);
+            int failCount = PlayerPrefs.GetInt("stageFail" + UIMain.Instance.nowStage, 0);
+            failCount++;
+            PlayerPrefs.SetInt("stageFail" + UIMain.Instance.nowStage, failCount);
             PlayerPrefs.Save();
         });
         Btn_Menu.onClick.AddListener(() => { GoMenu(); });
@@ -80,11 +80,11 @@ public class PlayUI : MonoBehaviour {
 		Btn_Restart.gameObject.SetActive(false);
 		Btn_Menu.gameObject.SetActive(false);
         // 리트라이 출력
-        int temp = PlayerPrefs.GetInt("stageFail" + UIMain.Instance.nowStage, 0);
+        int failCount = PlayerPrefs.GetInt("stageFail" + UIMain.Instance.nowStage, 0);
         Text_Retry.gameObject.SetActive(true);
-        if (temp == 0)
+        if (failCount == 0)
             Text_Retry.text = "Perfect";
-        else Text_Retry.text = "Retry : " + temp;
+        else Text_Retry.text = "Retry : " + failCount;
 
         g_Text_Clear.SetActive(true);
 		// NextStage runs two seconds later, so the clear message stays on screen for that long.

@@ -137,8 +137,8 @@ public class PlayerFire : MonoBehaviour
 				// Both balls run this, so they pull toward each other. For example, 2 units apart
 				// with magnetPow 0.1 takes 0.2 off the velocity along the offset each frame.
 				if (dis < InGameManager.Instance.magnetDis) {
-					Vector3 A2B = (transform.position - otherPlayerFire.transform.position);
-					mRigidbody.velocity -= A2B * InGameManager.Instance.magnetPow;
+					Vector3 fromOther = (transform.position - otherPlayerFire.transform.position);
+					mRigidbody.velocity -= fromOther * InGameManager.Instance.magnetPow;
 				}
 			}
 		}
@@ -163,8 +163,8 @@ public class PlayerFire : MonoBehaviour
 				if (mSTATE == STATE._READY) {
 					touchEnd = touch.position;
 					// Start minus end makes a slingshot: drag back to shoot forward.
-					Vector2 getPos = touchStart - touchEnd;
-					fire(getPos);
+					Vector2 drag = touchStart - touchEnd;
+					fire(drag);
 					mSTATE = STATE._FIRE;
 				}
 			}

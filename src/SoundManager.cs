@@ -61,9 +61,9 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 	void MakeAudioSource() {
-		AudioSource mAS = gameObject.AddComponent<AudioSource>();
-		mAS.playOnAwake = false;
-		mAudioSource.Add(mAS);
+		AudioSource source = gameObject.AddComponent<AudioSource>();
+		source.playOnAwake = false;
+		mAudioSource.Add(source);
 		
 	}
 	public void Play(Sound mSound, bool b_loop = false) {

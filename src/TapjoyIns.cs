@@ -74,8 +74,8 @@ public class TapjoyIns : MonoBehaviour
     {
         if (TapjoyUnity.Tapjoy.IsConnected)
         {
-            int i = PlayerPrefs.GetInt("Tutorial Funnel" + type, 0);
-            if (i == 0)
+            int sent = PlayerPrefs.GetInt("Tutorial Funnel" + type, 0);
+            if (sent == 0)
             {
                 Debug.Log("Tutorial Funnel" + type);
                 TapjoyUnity.Tapjoy.TrackEvent("Tutorial Funnel", type, 0L);

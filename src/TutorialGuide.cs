@@ -2,23 +2,23 @@ using UnityEngine;
 public class TutorialGuide : MonoBehaviour {
 
 	GameObject[] g_tutorial_control;
-	PlayerFire[] pf;
+	PlayerFire[] playerFires;
 	void Start () {
-		pf = FindObjectsOfType<PlayerFire>();
-		g_tutorial_control = new GameObject[pf.Length];
+		playerFires = FindObjectsOfType<PlayerFire>();
+		g_tutorial_control = new GameObject[playerFires.Length];
 	}
 	void Update () {
-		bool b = false;
+		bool fired = false;
 		// The hint hides as soon as any ball is fired. Destroyed balls are skipped, and once
 		// inactive it stays hidden.
-		for (int i = 0; i < pf.Length; i++) {
-			if (pf[i]) {
-				if(pf[i].mSTATE == PlayerFire.STATE._FIRE) {
-					b = true;
+		for (int i = 0; i < playerFires.Length; i++) {
+			if (playerFires[i]) {
+				if(playerFires[i].mSTATE == PlayerFire.STATE._FIRE) {
+					fired = true;
 				}
 			}
 		}
-		if(b) {
+		if(fired) {
 			gameObject.SetActive(false);
 		}
 	}

@@ -359,7 +359,7 @@ public class UIMain : MonoBehaviour
 
     public void CheckAchievement()
     {
-        string[] achi = { "ACHIEVEMENT_ID_01", "ACHIEVEMENT_ID_02", "ACHIEVEMENT_ID_03",
+        string[] achievementIds = { "ACHIEVEMENT_ID_01", "ACHIEVEMENT_ID_02", "ACHIEVEMENT_ID_03",
             "ACHIEVEMENT_ID_04", "ACHIEVEMENT_ID_05", "ACHIEVEMENT_ID_06", "ACHIEVEMENT_ID_07"
             ,"ACHIEVEMENT_ID_08" ,"ACHIEVEMENT_ID_09" ,"ACHIEVEMENT_ID_10"};
         print(Instance.clearStage);
@@ -367,10 +367,10 @@ public class UIMain : MonoBehaviour
         // Each call reports them all again. Indices 0–9 cover clearStage up to 109.
         for (int i = 10; i <= Instance.clearStage; i += 10)
         {
-            int an = (i - 10) / 10;
-            print("achievement_perfect_play_" + an+" "+ achi[an]);
+            int achievementIndex = (i - 10) / 10;
+            print("achievement_perfect_play_" + achievementIndex+" "+ achievementIds[achievementIndex]);
 
-            Social.ReportProgress(achi[an], 100.0f, (bool result) =>
+            Social.ReportProgress(achievementIds[achievementIndex], 100.0f, (bool result) =>
             {
                 if (result)
                     Debug.Log("Successfully reported achievement progress");
