@@ -132,8 +132,8 @@ public class PlayUI : MonoBehaviour {
 		UIMain.Instance.b_videoItem = false;
 		// Go on when more stages remain, or when everything is cleared. Stage 100 itself returns
 		// to the menu instead of loading a scene past the last one.
-		if(UIMain.Instance.endStage > UIMain.Instance.nowStage || UIMain.Instance.clearStage == 100) {
-			if(UIMain.Instance.nowStage == 100)
+		if(UIMain.Instance.endStage > UIMain.Instance.nowStage || UIMain.Instance.clearStage == UIMain.Instance.endStage) {
+			if(UIMain.Instance.nowStage == UIMain.Instance.endStage)
 			{
 				Invoke("GoMenu", 2f);
 			}

@@ -86,7 +86,7 @@ public class PlayerFire : MonoBehaviour
 		// Any other PlayerFire becomes the magnet partner. With more than two in the scene, the
 		// last one found wins.
 		foreach (PlayerFire item in FindObjectsOfType<PlayerFire>()) {
-			if (item != (this as PlayerFire)) {
+			if (item != this) {
 				otherPlayerFire = item;
 			}
 		}
@@ -342,8 +342,7 @@ public class PlayerFire : MonoBehaviour
 		for (int i = prePos.Count - 1; i >= 0; i--) {
 			if (Physics.SphereCast(prePos[i], nowSize, preVelocity, out hit, 3, 1)) {
 				if (hitCollision.gameObject == hit.collider.gameObject) {
-					Vector3 pos = Vector3.Reflect(preVelocity, hit.normal);
-					return pos;
+					return Vector3.Reflect(preVelocity, hit.normal);
 				}
 			}
 		}
@@ -354,8 +353,7 @@ public class PlayerFire : MonoBehaviour
 		RaycastHit hit;
 		if (Physics.Raycast(transform.position, hitPoint, out hit, 1)) {
 			if (hitCollision.gameObject == hit.collider.gameObject) {
-				Vector3 pos = Vector3.MoveTowards(hitPoint, hitPoint - preVelocity, transform.localScale.x / 2);
-				return pos;
+				return Vector3.MoveTowards(hitPoint, hitPoint - preVelocity, transform.localScale.x / 2);
 			}
 		}
 		return transform.position;

@@ -21,7 +21,7 @@ public class TapjoyIns : MonoBehaviour
                 {
                     var obj = new GameObject();
                     obj.name = "TapjoyIns";
-                    _instance = obj.AddComponent(typeof(TapjoyIns)) as TapjoyIns;
+                    _instance = obj.AddComponent<TapjoyIns>();
                     DontDestroyOnLoad(_instance);
 
                 }

@@ -303,7 +303,7 @@ public class UIMain : MonoBehaviour
                     rt_pre.anchoredPosition = new Vector2(0f, y);
 
                 if (rt_now != null)
-                    rt_now.anchoredPosition = new Vector2(0f, (-2000f) - y);
+                    rt_now.anchoredPosition = new Vector2(0f, toPos - y);
 
                 float alpha = Mathf.Lerp(0f, 1f, nt);
                 if (i_preAlpha != null)
